@@ -1,0 +1,9 @@
+/// <summary>
+/// LR covers both left and right facing.
+/// </summary>
+public enum LookDir
+{
+    LR,
+    Up,
+    Down
+}

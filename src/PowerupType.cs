@@ -1,0 +1,9 @@
+public enum PowerupType
+{
+    BIG_BULLET,
+    BUBBLE_SHIELD,
+    RAPID_FIRE,
+    HOMING_BULLETS,
+    SPEED_INCREASE,
+    WALL_PASSTHROUGH
+}
