@@ -113,14 +113,14 @@ public class BasicBubbleGun : MonoBehaviour
             BubbleCollisionHandler bubbleCH;
             if (isPin == false)
             {
-                // Replaces x with a jitter in ±0.1 unless it is exactly 1, otherwise does the same
+                // Replaces x with a jitter in ±0.1 unless it is 1 or -1, otherwise does the same
                 // to y. This changes the field, so the jitter carries into later shots until
                 // SetDirection runs.
-                if (bubbleDirection.x != 1)
+                if (Mathf.Abs(bubbleDirection.x) != 1)
                 {
                     bubbleDirection.x = Random.Range(-.1f, .1f);
                 }
-                else if (bubbleDirection.y != 1)
+                else if (Mathf.Abs(bubbleDirection.y) != 1)
                 {
                     bubbleDirection.y = Random.Range(-.1f, .1f);
                 }

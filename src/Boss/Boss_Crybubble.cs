@@ -202,9 +202,8 @@ namespace Boss
         IEnumerator GenerateBullet(Vector3 bossPos, Vector3 spawnPos, float radius)
         {
             var bubble = ObjectPool.Instance.GetInstance(prefabBullet);
-            // spawnPos is scaled by the radius and then added to the boss position, so the points
-            // are used as offsets.
-            bubble.transform.position = gameObject.transform.position + spawnPos * radius;
+            // spawnPos is already a point on the ring around the boss.
+            bubble.transform.position = spawnPos;
 
             bubble.TryGetComponent(out BubbleLifespan lifespan);
             if (lifespan == null)
