@@ -58,7 +58,10 @@ public class BubbleMovement : MonoBehaviour
             }
             yield return new WaitForEndOfFrame();
         }
-        speed = oldSpeed;
+        if (speed != 0)
+        {
+            speed = oldSpeed;
+        }
     }
 
     public void ApplyForceOverTime(Vector3 force, float speed, float time)

@@ -61,10 +61,10 @@ public class MoonScaler : MonoBehaviour
 
     }
 
-    // 1-x^4
+    // 1-(1-x)^4
     float EaseOutQuartic(float x)
     {
-        float y = 1f-x*x*x*x;
+        float y = 1f-(1f-x)*(1f-x)*(1f-x)*(1f-x);
         // Floored at 0, which is what ends the shrinking loop.
         if (y <= 0) return 0f;
         return y;

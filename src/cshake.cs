@@ -31,15 +31,14 @@ public class CShake : MonoBehaviour
 
             // map value to [-1, 1]
             float x = Random.Range(-1f, 1f);
-            float x_value = Random.Range(Camera.main.transform.position.x, Camera.main.transform.position.x + x);
+            float x_value = x * magnitude;
             float y = Random.Range(-1f, 1f);
-            float y_value = Random.Range(Camera.main.transform.position.y, Camera.main.transform.position.y + y);
-            x_value += magnitude + damper;
-            y_value += magnitude + damper;
+            float y_value = y * magnitude;
+            x_value *= damper;
+            y_value *= damper;
 
-            // The clamp also covers z, so the whole position, not just the offset, is limited to
-            // length 1.
-            Camera.main.transform.position = Vector3.ClampMagnitude(new Vector3(x_value, y_value, originalCamPos.z), 1);
+            // The offset from the starting position is limited to length 1; z stays as it was.
+            Camera.main.transform.position = originalCamPos + Vector3.ClampMagnitude(new Vector3(x_value, y_value, 0), 1);
             yield return null;
         }
 

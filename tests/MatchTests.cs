@@ -145,7 +145,9 @@ public class MatchTests : Play
         Assert.DoesNotContain(boss.pathActivator.pathObjects, p => p.activeSelf);
         Host.Run(1);
         Assert.Equal(30, GameObject.Find("Moon").GetComponent<Light2D>().pointLightOuterRadius, 3);
-        Host.Run(2.5f);
+        Host.Run(0.35f);
+        Assert.InRange(GameObject.Find("Moon").GetComponent<Light2D>().pointLightOuterRadius, 25, 30);
+        Host.Run(1);
         Assert.Equal(0, GameObject.Find("Moon").GetComponent<Light2D>().pointLightOuterRadius);
     }
 
@@ -197,7 +199,10 @@ public class MatchTests : Play
         var camera = Camera.main.transform;
         Host.ReleaseKey(KeyCode.Space);
         Host.Run(0.1f);
-        Assert.NotEqual(-10, camera.position.z);
+        Assert.NotEqual(Vector2.zero, (Vector2)camera.position);
+        Assert.InRange(camera.position.x, -0.1f, 0.1f);
+        Assert.InRange(camera.position.y, -0.1f, 0.1f);
+        Assert.Equal(-10, camera.position.z);
         Host.Run(0.5f);
         Assert.Equal(new Vector3(0, 0, -10), camera.position);
     }

@@ -68,8 +68,8 @@ namespace Boss
             Vector3 endingPos = position + new Vector3(0, maxYWater, 0);
             // Traversal Distance
             float traversalDistance = Vector3.Distance(initalPos, endingPos);
-            // Distance Traversed
-            float traversedDistance = traversalDistance;
+            // Distance Traversed: from the wall's raised top
+            float traversedDistance = spawn.transform.position.y - initalPos.y;
             // While moving
             while (traversedDistance > 0)
             {
