@@ -64,7 +64,7 @@ public class AudioManager : MonoBehaviour
         // Maps 0 to 40 active objects linearly onto 0 to 6. For example, 20 active gives 3. Map
         // does not clamp, so more than 40 gives more than 6.
         x = x.Map(0, 40, 0, 6);
-        gameMusic.setParameterByName("Amount of Bubbles on Screen", (float)x);
+        gameMusic.setParameterByName("Amount of Bubbles on Screen", x);
 
         gameMusic.getParameterByName("Amount of Bubbles on Screen", out float value).ToString();
     }

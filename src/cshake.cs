@@ -18,7 +18,7 @@ public class CShake : MonoBehaviour
         yield return new WaitForSeconds(time);
         float elapsed = 0.0f;
 
-        Vector3 originalCamPos = new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.y, Camera.main.transform.position.z);
+        Vector3 originalCamPos = Camera.main.transform.position;
 
         while (elapsed < duration)
         {
@@ -58,7 +58,7 @@ public class CShake : MonoBehaviour
     {
         float elapsed = 0.0f;
 
-        Vector3 originalCamPos = new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.y, Camera.main.transform.position.z);
+        Vector3 originalCamPos = Camera.main.transform.position;
 
         float originalSize = Camera.main.orthographicSize;
 
